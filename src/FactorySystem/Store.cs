@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using UnityEngine;
+using EvlaLio.TimerAPI;
+namespace EvlaLio.FactorySystem
+{
+    /// <summary>
+    /// Store is a factory node whose output is its own slot, _store; it has no inputs or store of
+    /// its own.
+    /// </summary>
+    public class Store : MonoBehaviour,IFactoryNode
+    {
+        public FactoryNodeInterface _store;
+        public List<FactoryNodeInterface> inputs => null;
+        public FactoryNodeInterface output => _store;
+        public FactoryNodeInterface store => null;
+        public bool canWork => GetCanWork();
+        public IFactoryNode InputNode;
+        public EITimer workingTimer = new EITimer
+        {
+            maxCountTime = 3f
+        };
+
+        private void Update()
+        {
+            if (!canWork)
+                return;
+            if (workingTimer.isTimerRuning)
+            {
+                workingTimer.ActCount(Time.deltaTime);
+            }
+            else
+            {
+                // When the timer is stopped, Work runs once and the timer restarts, so work
+                // repeats about every 3 seconds while canWork holds.
+                Work();
+                workingTimer.ActRestartCount();
+
+            }
+
+
+        }
+        void Work()
+        {
+            var itemData = InputNode.output.itemDatas;
+            InputNode.output.itemDatas = null;
+            _store.itemDatas = null;
+            // output is _store, so this refills _store with the items taken from InputNode, right
+            // after clearing it.
+            output.itemDatas = itemData;
+        }
+        public bool GetCanWork()
+        {
+            return _store.itemDatas;
+        }
+        
+
+    }
+}
