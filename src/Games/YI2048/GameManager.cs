@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using DG.Tweening;
-using Sanford.Multimedia.Midi;
 
 using EvlaLio.DB;
-using EvlaLio.AudioSystem;
 using EvlaLio.UIEngine;
-using Excel;
 using EvlaLio;
 using EvlaLio.TimerAPI;
 using EvlaLio.SubGames.Sub2048;
@@ -17,7 +14,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using TMPro;
-using EvlaLio.Locallization;
 using EvlaLio.Plugins.AD;
 using UnityEngine.Android;
 
@@ -975,6 +971,7 @@ namespace EvlaLio.Games.YI2048
         /// </summary>
         public void ShowComment_bademo()
         {
+            ShowComment_depart();
         }
 
         /// <summary>

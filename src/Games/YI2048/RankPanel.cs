@@ -1,4 +1,3 @@
-using EvlaLio.Audio;
 using EvlaLio.UIEngine;
 using TMPro;
 using UnityEngine;

@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace EvlaLio.UIEngine
+{
+    /// <summary>
+    /// Tab bar: clicking the button at index i selects tab i. The selected tab's button is made
+    /// non-interactable to show it.
+    /// </summary>
+    public class Catalogue : MonoBehaviour
+    {
+        public List<Button> titles;
+        public int currentTitleIndex;
+        public UnityEvent<int> evt_onTitleChanged;
+
+        private void Awake()
+        {
+            for (int i = 0; i < titles.Count; i++)
+            {
+                var index = i;
+                if (titles[i])
+                {
+                    titles[i].onClick.AddListener(() => SelectTitle(index));
+                }
+            }
+            RefreshTitles();
+        }
+
+        /// <summary>
+        /// 选中标签
+        /// </summary>
+        public void SelectTitle(int index)
+        {
+            currentTitleIndex = index;
+            RefreshTitles();
+            evt_onTitleChanged?.Invoke(index);
+        }
+
+        void RefreshTitles()
+        {
+            for (int i = 0; i < titles.Count; i++)
+            {
+                if (titles[i])
+                {
+                    titles[i].interactable = i != currentTitleIndex;
+                }
+            }
+        }
+    }
+}
