@@ -157,6 +157,8 @@ namespace YI2048Example
                 Engine.Step();
                 System.Threading.Thread.Sleep(1);
             }
+            // 回调之后再走一帧，让每帧刷新的文本跟上
+            Engine.Step();
         }
 
         #region 屏幕

@@ -274,7 +274,8 @@ namespace EvlaLio.SubGames.Sub2048
         public bool GetCanMoveRight() => GetCanMove(MoveDirection.Right);
 
         /// <summary>
-        /// 按2048规则移动：每张牌滑到尽头，遇到可合并的牌就合并，每张牌每次只合并一次
+        /// 按2048规则移动：每张牌滑到尽头，遇到可合并的牌就合并，每张牌每次只合并一次；
+        /// 然后落下一张新牌。moveDuration后合并结算，被合并的牌删除
         /// </summary>
         public void MoveInput(MoveDirection dir, out int mergeCount)
         {
@@ -328,6 +329,8 @@ namespace EvlaLio.SubGames.Sub2048
                     }
                 }
             }
+            // 新牌立即占位，存档与经验随即可见；动画在移动期间播放
+            GenerateCard();
             AfterMove(dir, mergeAction, merged, survivors);
         }
 
@@ -359,7 +362,6 @@ namespace EvlaLio.SubGames.Sub2048
                     card.showBoard.PlayMergeAnimation();
                 }
             }
-            GenerateCard();
             isCardMoving = false;
         }
         #endregion
