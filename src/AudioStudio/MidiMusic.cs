@@ -6,8 +6,7 @@ namespace EvlaLio.AudioStudio
 {
     /// <summary>
     /// Plays a melody a note at a time by pitching one instrument sample. Notes are MIDI numbers
-    /// (60 is middle C, played at pitch 1; 72 is an octave up, at pitch 2); a negative note is a
-    /// rest.
+    /// (60 is middle C, played at pitch 1; 72 is an octave up, at pitch 2).
     /// </summary>
     public class MidiMusic : MonoBehaviour
     {
@@ -27,7 +26,7 @@ namespace EvlaLio.AudioStudio
 
         private void Update()
         {
-            if (!isTimePlaying || stepTime <= 0)
+            if (!isTimePlaying)
             {
                 return;
             }
@@ -46,25 +45,9 @@ namespace EvlaLio.AudioStudio
         /// </summary>
         public void Act_StepPlay()
         {
-            if (notes == null || notes.Count == 0)
-            {
-                return;
-            }
-            if (stepIndex >= notes.Count)
-            {
-                stepIndex = 0;
-            }
-
-            var note = notes[stepIndex];
-            if (note >= 0 && audioSource)
-            {
-                if (clip)
-                {
-                    audioSource.clip = clip;
-                }
-                audioSource.pitch = Mathf.Pow(2, (note - 60) / 12f);
-                audioSource.Play();
-            }
+            audioSource.clip = clip;
+            audioSource.pitch = Mathf.Pow(2, (notes[stepIndex] - 60) / 12f);
+            audioSource.Play();
 
             stepIndex++;
             if (stepIndex >= notes.Count)

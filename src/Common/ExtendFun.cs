@@ -48,33 +48,23 @@ namespace EvlaLio
 
         /// <summary>
         /// Draws an index in proportion to its weight: weights 3 and 1 give 0 three times as often
-        /// as 1. With no positive weight every index is equally likely; an empty list gives -1.
+        /// as 1.
         /// </summary>
         public static int GetRandomIndexByWeight(List<int> weights)
         {
-            if (weights == null || weights.Count == 0)
-            {
-                return -1;
-            }
             var sum = 0;
             foreach (var w in weights)
             {
-                sum += Math.Max(w, 0);
+                sum += w;
             }
-            if (sum <= 0)
-            {
-                return UnityEngine.Random.Range(0, weights.Count);
-            }
-
             var value = UnityEngine.Random.Range(0, sum);
             for (int i = 0; i < weights.Count; i++)
             {
-                var w = Math.Max(weights[i], 0);
-                if (value < w)
+                if (value < weights[i])
                 {
                     return i;
                 }
-                value -= w;
+                value -= weights[i];
             }
             return weights.Count - 1;
         }
@@ -108,8 +98,7 @@ namespace EvlaLio
         /// <summary>
         /// Text of value × 10^unit in four-digit Chinese units, the mantissa truncated to digits
         /// significant digits: 16384 gives "1.638万", (5, 8) gives "5亿". Past 载 the units
-        /// compound, so 10^48 is "1万载"; past 载载载 (10^132) it is written 1.234e200. Works on
-        /// the digit string, so unit may be large.
+        /// compound, so 10^48 is "1万载". Works on the digit string, so unit may be large.
         /// </summary>
         public static string ToBigBossString(this int value, int unit, int digits)
         {
@@ -117,11 +106,6 @@ namespace EvlaLio
             {
                 return "0";
             }
-            if (digits < 1)
-            {
-                digits = 1;
-            }
-
             var sign = value < 0 ? "-" : "";
             var s = Math.Abs((long)value).ToString();
 
@@ -132,13 +116,6 @@ namespace EvlaLio
 
             // 有效数字，不足补零，截断不进位
             var sig = s.Length >= digits ? s.Substring(0, digits) : s + new string('0', digits - s.Length);
-
-            // 超过"载载载"改用科学计数，如 1.234e200
-            if (group > maxBigBossGroup)
-            {
-                var tail = sig.Substring(1).TrimEnd('0');
-                return sign + sig[0] + (tail.Length > 0 ? "." + tail : "") + "e" + (intLen - 1);
-            }
 
             string intPart;
             string fracPart;
@@ -162,11 +139,6 @@ namespace EvlaLio
             var number = fracPart.Length > 0 ? intPart + "." + fracPart : intPart;
             return sign + number + GetBigBossUnitName(group);
         }
-
-        /// <summary>
-        /// 最大单位级：载载载
-        /// </summary>
-        static readonly long maxBigBossGroup = (bigBossUnits.Length - 1) * 3;
 
         static string GetBigBossUnitName(long group)
         {
@@ -197,10 +169,6 @@ namespace EvlaLio
         /// </summary>
         public static void Update<TKey, TValue>(this Dictionary<TKey, TValue> dic, Dictionary<TKey, TValue> other)
         {
-            if (other == null)
-            {
-                return;
-            }
             foreach (var item in other)
             {
                 dic[item.Key] = item.Value;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace EvlaLio.UIEngine
@@ -13,17 +12,13 @@ namespace EvlaLio.UIEngine
     {
         public List<Button> titles;
         public int currentTitleIndex;
-        public UnityEvent<int> evt_onTitleChanged;
 
         private void Awake()
         {
             for (int i = 0; i < titles.Count; i++)
             {
                 var index = i;
-                if (titles[i])
-                {
-                    titles[i].onClick.AddListener(() => SelectTitle(index));
-                }
+                titles[i].onClick.AddListener(() => SelectTitle(index));
             }
             RefreshTitles();
         }
@@ -35,17 +30,13 @@ namespace EvlaLio.UIEngine
         {
             currentTitleIndex = index;
             RefreshTitles();
-            evt_onTitleChanged?.Invoke(index);
         }
 
         void RefreshTitles()
         {
             for (int i = 0; i < titles.Count; i++)
             {
-                if (titles[i])
-                {
-                    titles[i].interactable = i != currentTitleIndex;
-                }
+                titles[i].interactable = i != currentTitleIndex;
             }
         }
     }

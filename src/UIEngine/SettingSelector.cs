@@ -33,13 +33,8 @@ namespace EvlaLio.UIEngine
             }
             set
             {
-                var old = _value;
                 SetValueWithoutNotify(value);
-                // 与Slider一致：值未变化时不触发
-                if (old != _value)
-                {
-                    onValueChanged?.Invoke(_value);
-                }
+                onValueChanged.Invoke(_value);
             }
         }
 
@@ -48,18 +43,10 @@ namespace EvlaLio.UIEngine
             SetValueWithoutNotify(_value);
         }
 
-        /// <summary>
-        /// An index past either end wraps round the options.
-        /// </summary>
         public void SetValueWithoutNotify(int value)
         {
-            if (options != null && options.Count > 0)
-            {
-                value = options.GetCiycleIndex(value);
-            }
             _value = value;
-
-            if (text_value && options != null && value >= 0 && value < options.Count)
+            if (text_value && value < options.Count)
             {
                 text_value.text = options[value].optionName;
             }

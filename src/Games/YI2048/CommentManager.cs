@@ -56,13 +56,9 @@ namespace EvlaLio.Games.YI2048
         public static List<CommentDataReceive> FilterBySign(this List<CommentDataReceive> list, int sign)
         {
             var right = new List<CommentDataReceive>();
-            if (list == null)
-            {
-                return right;
-            }
             foreach (var item in list)
             {
-                if (item != null && item.type4 == sign)
+                if (item.type4 == sign)
                 {
                     right.Add(item);
                 }
@@ -93,9 +89,6 @@ namespace EvlaLio.Games.YI2048
             commentsDic = LoadComments(Path.Combine(Application.streamingAssetsPath, CommentFileName));
         }
 
-        /// <summary>
-        /// A missing or broken file is logged and gives empty lists.
-        /// </summary>
         public static Dictionary<CommentType, List<CommentDataReceive>> LoadComments(string path)
         {
             var dic = new Dictionary<CommentType, List<CommentDataReceive>>();
@@ -103,31 +96,15 @@ namespace EvlaLio.Games.YI2048
             {
                 dic[type] = new List<CommentDataReceive>();
             }
-
-            try
+            foreach (var item in JsonConvert.DeserializeObject<List<CommentDataReceive>>(File.ReadAllText(path)))
             {
-                var list = JsonConvert.DeserializeObject<List<CommentDataReceive>>(File.ReadAllText(path));
-                if (list != null)
-                {
-                    foreach (var item in list)
-                    {
-                        if (item != null)
-                        {
-                            dic[item.type].Add(item);
-                        }
-                    }
-                }
-            }
-            catch (Exception e)
-            {
-                Debug.Log("评论数据读取失败: " + e.Message);
+                dic[item.type].Add(item);
             }
             return dic;
         }
 
         /// <summary>
-        /// Shows the comment with every [key] of replacements replaced, and the sprite beside it
-        /// (the image is switched off when there is none).
+        /// Shows the comment with every [key] of replacements replaced, and the sprite beside it.
         /// </summary>
         public void ShowComment(CommentDataReceive data, Dictionary<string, string> replacements, Sprite sprite)
         {
@@ -137,16 +114,10 @@ namespace EvlaLio.Games.YI2048
                 return;
             }
 
-            var text = data.text ?? "";
-            if (replacements != null)
+            var text = data.text;
+            foreach (var item in replacements)
             {
-                foreach (var item in replacements)
-                {
-                    if (!string.IsNullOrEmpty(item.Key))
-                    {
-                        text = text.Replace(item.Key, item.Value ?? "");
-                    }
-                }
+                text = text.Replace(item.Key, item.Value);
             }
 
             Debug.Log("评论: " + text);
@@ -158,7 +129,6 @@ namespace EvlaLio.Games.YI2048
             if (img_comment)
             {
                 img_comment.sprite = sprite;
-                img_comment.enabled = sprite;
             }
         }
     }

@@ -25,12 +25,8 @@ namespace EvlaLio.Games.YI2048
         {
             get
             {
-                Province data;
-                if (LocationManager.province_dic != null && LocationManager.province_dic.TryGetValue(province, out data))
-                {
-                    return data;
-                }
-                return null;
+                LocationManager.province_dic.TryGetValue(province, out var data);
+                return data;
             }
         }
 
@@ -39,8 +35,7 @@ namespace EvlaLio.Games.YI2048
         {
             get
             {
-                var data = pv;
-                return data != null && data.province_name != null ? data.province_name : "";
+                return pv?.province_name ?? "";
             }
         }
 
@@ -49,13 +44,9 @@ namespace EvlaLio.Games.YI2048
         {
             get
             {
-                var data = pv;
-                string name;
-                if (data != null && data.city_dic != null && data.city_dic.TryGetValue(city, out name) && name != null)
-                {
-                    return name;
-                }
-                return "";
+                string name = null;
+                pv?.city_dic.TryGetValue(city, out name);
+                return name ?? "";
             }
         }
 

@@ -26,28 +26,8 @@ namespace EvlaLio.Games.YI2048
 
         private void Awake()
         {
-            province_dic = LoadProvinces(Path.Combine(Application.streamingAssetsPath, LocationFileName));
-        }
-
-        /// <summary>
-        /// A missing or broken file is logged and gives an empty dictionary.
-        /// </summary>
-        public static Dictionary<int, Province> LoadProvinces(string path)
-        {
-            try
-            {
-                var json = File.ReadAllText(path);
-                var dic = JsonConvert.DeserializeObject<Dictionary<int, Province>>(json);
-                if (dic != null)
-                {
-                    return dic;
-                }
-            }
-            catch (Exception e)
-            {
-                Debug.Log("地区数据读取失败: " + e.Message);
-            }
-            return new Dictionary<int, Province>();
+            var path = Path.Combine(Application.streamingAssetsPath, LocationFileName);
+            province_dic = JsonConvert.DeserializeObject<Dictionary<int, Province>>(File.ReadAllText(path));
         }
     }
 
@@ -79,25 +59,16 @@ namespace EvlaLio.Games.YI2048
         /// </summary>
         public async void RefreshAddress(UnityAction callback)
         {
-            string json = null;
-            int adcode;
             try
             {
-                json = await client.GetStringAsync(url);
-                var token = JObject.Parse(json)["adcode"];
-                if (token == null || !int.TryParse(token.ToString(), out adcode) || adcode < 100000 || adcode > 999999)
-                {
-                    Debug.Log("IP定位失败: " + json);
-                    return;
-                }
+                var json = await client.GetStringAsync(url);
+                address.adcode = int.Parse(JObject.Parse(json)["adcode"].ToString());
             }
             catch (Exception e)
             {
                 Debug.Log("IP定位失败: " + e.Message);
                 return;
             }
-
-            address.adcode = adcode;
             callback?.Invoke();
         }
     }
