@@ -1623,9 +1623,9 @@ namespace EvlaLio.Games.YI2048
             {
                 satisfaction = 100;
                 var badMostValueAnimal = cardManager.customCardDatas.GetCiycleItem(manager2048.GetMaxCardValue() - 1);
-                SaveGameData();
                 ShowComment_holiday(badMostValueAnimal);
                 MoveToNextDay();
+                SaveGameData();
             }
 
             var request = new ADRequest();
@@ -1652,8 +1652,8 @@ namespace EvlaLio.Games.YI2048
                 var badMostValueAnimal = cardManager.customCardDatas.GetCiycleItem(manager2048.GetMaxCardValue() - 1);
                 ShowComment_rebuild(badMostValueAnimal);
                 manager2048.Act_Bankruptcy();
-                SaveGameData();
                 MoveToNextDay();
+                SaveGameData();
             }
 
             var request = new ADRequest();
@@ -1681,9 +1681,9 @@ namespace EvlaLio.Games.YI2048
             // card.
             manager2048.ClearValueCard(level + 1, manager2048.moveDuration, null);
 
-            SaveGameData();
             ShowComment_lowout(badMostValueAnimal);
             MoveToNextDay();
+            SaveGameData();
         }
         /// <summary>
         /// 当选择解雇后
@@ -1717,8 +1717,8 @@ namespace EvlaLio.Games.YI2048
             }
 
             Debug.Log("开除了指定员工");
-            SaveGameData();
             MoveToNextDay();
+            SaveGameData();
         }
         /// <summary>
         /// 当执行撤销时
@@ -1733,14 +1733,13 @@ namespace EvlaLio.Games.YI2048
             satisfaction -= consume_undo;
             manager2048.Act_Undo();
 
-            SaveGameData();
-
             // The comment uses a random card on the restored board, not the largest.
             var maxValue = manager2048.GetRandomNumberCard().mValue;
             var badMostValueAnimal = cardManager.customCardDatas.GetCiycleItem(maxValue - 1);
             ShowComment_undo(badMostValueAnimal);
 
             MoveToNextDay();
+            SaveGameData();
 
         }
         /// <summary>
@@ -1762,8 +1761,8 @@ namespace EvlaLio.Games.YI2048
             rndCard.DoubleValue();
             rndCard.showBoard.PlayMergeAnimation();
 
-            SaveGameData();
             MoveToNextDay();
+            SaveGameData();
             ShowComment_cardup(rndCard.mValue);
             // The generate animation waits one move duration so it follows the merge animation.
             await new WaitForSeconds(manager2048.moveDuration);

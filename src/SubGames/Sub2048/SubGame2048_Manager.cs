@@ -284,8 +284,18 @@ namespace EvlaLio.SubGames.Sub2048
             operationCount++;
             isCardMoving = true;
 
-            UnityAction mergeAction = null;
             var merged = new List<MergableCard>();
+            // 合并结算：先删除被合并的牌，再执行各张牌加入的回调
+            UnityAction mergeAction = () =>
+            {
+                foreach (var card in merged)
+                {
+                    if (card)
+                    {
+                        DeleteCard(card);
+                    }
+                }
+            };
             var survivors = new List<MergableCard>();
             foreach (var line in GetLines(GetDirVector(dir)))
             {
@@ -331,20 +341,13 @@ namespace EvlaLio.SubGames.Sub2048
             }
             // 新牌立即占位，存档与经验随即可见；动画在移动期间播放
             GenerateCard();
-            AfterMove(dir, mergeAction, merged, survivors);
+            AfterMove(dir, mergeAction, survivors);
         }
 
-        async void AfterMove(MoveDirection dir, UnityAction mergeAction, List<MergableCard> merged, List<MergableCard> survivors)
+        async void AfterMove(MoveDirection dir, UnityAction mergeAction, List<MergableCard> survivors)
         {
             await new WaitForSeconds(moveDuration);
-            mergeAction?.Invoke();
-            foreach (var card in merged)
-            {
-                if (card)
-                {
-                    DeleteCard(card);
-                }
-            }
+            mergeAction.Invoke();
             foreach (var column in CardArray)
             {
                 foreach (var card in column)
