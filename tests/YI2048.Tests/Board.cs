@@ -10,11 +10,16 @@ using static Play;
 
 public class Board
 {
-    [Fact] // Bare board: swipes merge, drops come from card_pres, money and investor cards leave, double and level-up cards act on merge.
+    [Fact] // Bare board: opens with two cards, swipes merge, drops come from card_pres, money and investor cards leave, double and level-up cards act on merge.
     public void Bare_board_plays_its_own_cards()
     {
         var s = Bare();
         var b = s.board;
+        for (int i = 0; i < 40; i++)
+        {
+            b.Act_NewGame();
+            Assert.Equal(2, b.GetCardCount());
+        }
         Lay(s, (0, 0, 1001), (1, 0, 1001));
         Do(s, "left");
         Assert.Equal("4", At(s, 0, 0));
@@ -38,12 +43,13 @@ public class Board
         Do(s, "left");
         Assert.Equal("4", At(s, 0, 0));
 
-        Lay(s, (0, 0, 4000), (1, 0, 1002), (3, 3, 1001));
-        Do(s, "left");
-        Assert.Equal(2, b.level);
-        Assert.Equal(".", At(s, 3, 3));
-        Assert.Equal(3, ((NumberCard)b.CardArray[0][0]).mValue);
-        Assert.Equal("8", At(s, 0, 0));
+        // The card merged into the level-up card is judged on its doubled value.
+        b.level = 6;
+        Lay(s, (0, 0, 1008), (0, 1, 1006), (0, 3, 4000), (3, 3, 1006));
+        Do(s, "up");
+        Assert.Equal(7, b.level);
+        Assert.Equal(new[] { "256", "128" }, new[] { At(s, 0, 2), At(s, 0, 3) });
+        Assert.DoesNotContain(b.GetAllNumberCards(), c => c.mValue < 7);
     }
 
     [Fact] // Slide and merge in each direction: across gaps to the edge, the merged card not merging again.
@@ -117,7 +123,7 @@ public class Board
         Assert.Empty(s.board.undoDatas);
     }
 
-    [Fact] // Level-up consumes number cards below the new level; clearing takes number cards up to a value; effect cards stay.
+    [Fact] // Level-up consumes number cards below the new level, within a swipe once its cards stand; clearing takes number cards up to a value; effect cards stay.
     public void Level_up_and_clear_take_only_low_number_cards()
     {
         var s = Started();
@@ -136,5 +142,15 @@ public class Board
         Lay(s, (0, 0, 3000));
         Assert.Equal(int.MaxValue, b.GetMinCardValue());
         Assert.False(s.game.GetCanWeedOut());
+
+        // A pig rank-up inside a swipe: the merged card below the new rank is gone from the save.
+        s.game.cardManager.data.PigMergedValues = new() { 5, 6 };
+        Lay(s, (0, 0, 4000), (1, 0, 1002), (3, 3, 1004));
+        Do(s, "left");
+        var board = b.convertedCardArray;
+        var c = Company(PlayerPrefs.filePath);
+        Assert.Equal(3, c.game.level);
+        Assert.Equal(board, c.board.convertedCardArray);
+        Assert.DoesNotContain(c.board.GetAllNumberCards(), n => n.mValue < 3);
     }
 }

@@ -42,24 +42,28 @@ public class Jobs
     [Fact] // New-game setup: typed name, chosen place and mode, IP locating and a redrawn name reach the started, saved game.
     public void Setup_panel_starts_the_game_it_shows()
     {
-        var s = Company();
+        var s = Company(null, 8);
         var p = s.newGamePanel;
+        Assert.Equal(new[] { p.companyName.string_pv, p.companyName.string_ct }, new[] { p.drop_province.captionText.text, p.drop_city.captionText.text });
         Do(s, "name 青山科技", "province 广东省", "city 深圳市");
         Assert.Equal("深圳市青山科技有限公司", p.text_fullName.text);
         Do(s, "tap classic");
         Assert.Equal(GameModel.ClassicMode, p.gameModel);
         Do(s, "tap locate");
         Assert.Equal("杭州市", p.text_location.text);
+        Assert.Equal(new[] { "浙江省", "杭州市" }, new[] { p.drop_province.captionText.text, p.drop_city.captionText.text });
+        Do(s, "city 宁波市");
+        Assert.StartsWith("宁波市", p.text_fullName.text);
         Do(s, "tap random");
         var name = p.text_companyName.text;
         Assert.NotEqual("青山科技", name);
-        Assert.Equal("杭州市" + name + "有限公司", p.text_fullName.text);
+        Assert.Equal("宁波市" + name + "有限公司", p.text_fullName.text);
 
         Do(s, "tap start");
         Assert.False(p.gameObject.activeSelf);
         Assert.Equal(2, s.board.GetAllNumberCards().Count(c => c.GetType() == typeof(NumberCard)));
         Assert.Equal("经典模式", s.game.slt_gameModel.text_value.text);
-        Assert.Equal("杭州市" + name + "有限公司", s.game.text_companyFullNames[0].text);
+        Assert.Equal("宁波市" + name + "有限公司", s.game.text_companyFullNames[0].text);
         Assert.Equal("种子轮", s.game.text_trunName.text);
         Assert.True(s.game.starGrid.stars.Single().high.activeSelf);
         Assert.Equal("小鸡", s.handBook.handBookCells[0].text_name.text);
@@ -286,17 +290,24 @@ public class Jobs
         Assert.Equal(0, h.currentIndex);
     }
 
-    [Fact] // Mode change: classic mode drops plain number cards, company mode staff cards again.
+    [Fact] // Mode change: the board turns to the mode's cards, classic mode drops plain number cards, company mode staff cards again; a cut after a switch goes through.
     public void Mode_change_switches_the_dropped_cards()
     {
         var s = Started();
         Do(s, "mode 1");
+        Assert.Equal(2, s.board.GetAllNumberCards().Count(c => c.GetType() == typeof(NumberCard)));
         Lay(s, (0, 0, 1001));
         Do(s, "up");
         Assert.Equal(2, s.board.GetAllNumberCards().Count(c => c.GetType() == typeof(NumberCard)));
         Assert.Equal("2", At(s, 0, 3));
         Assert.Equal(GameModel.ClassicMode, Saved().gameModel);
-        Do(s, "mode 0");
+        Do(s, "mode 0", "tap holiday");
+        Assert.Equal(2, Count<BigBossNumberCard>(s));
+        var day = s.game.gameData.operationCount;
+        Do(s, "tap cut", "tap 0 3");
+        Assert.Equal(".", At(s, 0, 3));
+        Assert.Equal(day + 1, s.game.gameData.operationCount);
+        Assert.True(Shows(s, CommentType.cut));
         Lay(s, (0, 0, 1001));
         Do(s, "up");
         Assert.Equal(2, Count<BigBossNumberCard>(s));

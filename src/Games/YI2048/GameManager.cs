@@ -1485,6 +1485,7 @@ namespace EvlaLio.Games.YI2048
         {
             gameData.gameModel = gameModel;
             ApplyGameModel();
+            manager2048.RemapByConvertedCardArray(manager2048.convertedCardArray);
         }
 
         /// <summary>

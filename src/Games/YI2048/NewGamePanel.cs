@@ -97,6 +97,7 @@ namespace EvlaLio.Games.YI2048
 
         private void Start()
         {
+            GetRandomLocation();
 
             // Dropdown options must exist before they can be matched against companyName.
             if (drop_province)
@@ -109,7 +110,6 @@ namespace EvlaLio.Games.YI2048
             {
                 GetRandomName();
             }
-            GetRandomLocation();
 
         }
         private void Update()
@@ -145,6 +145,7 @@ namespace EvlaLio.Games.YI2048
                 companyName.city = ct_code;
 
                 RefreshLocationText();
+                SetupDropDownWithCurrentLocation();
 
 
             });

@@ -40,6 +40,10 @@ namespace EvlaLio.SubGames.Sub2048
         public float moveDuration = 0.2f;
         public bool isCardMoving;
         /// <summary>
+        /// 移动循环中：此时的升级等本次移动的牌就位后再消耗低级牌
+        /// </summary>
+        bool isMerging;
+        /// <summary>
         /// 外部决定下落的牌，为空时从card_pres中随机
         /// </summary>
         public Func<MergableCard> externalNextCardDelegate;
@@ -297,6 +301,8 @@ namespace EvlaLio.SubGames.Sub2048
                 }
             };
             var survivors = new List<MergableCard>();
+            var startLevel = level;
+            isMerging = true;
             foreach (var line in GetLines(GetDirVector(dir)))
             {
                 var target = 0;
@@ -338,6 +344,11 @@ namespace EvlaLio.SubGames.Sub2048
                         lastMerged = false;
                     }
                 }
+            }
+            isMerging = false;
+            if (level != startLevel)
+            {
+                ConsumeLowCards();
             }
             // 新牌立即占位，存档与经验随即可见；动画在移动期间播放
             GenerateCard();
@@ -524,15 +535,17 @@ namespace EvlaLio.SubGames.Sub2048
         }
 
         /// <summary>
-        /// 破产重建：以当前级别重新开局
+        /// 破产重建：以当前级别重新开局，棋盘上留下两张牌（落地即离开的牌不算）
         /// </summary>
         public void Act_Bankruptcy()
         {
             ClearBoard();
             undoDatas = new List<int[][]>();
             isCardMoving = false;
-            GenerateCard();
-            GenerateCard();
+            while (GetCardCount() < 2)
+            {
+                GenerateCard();
+            }
         }
 
         public void Act_Undo()
@@ -542,21 +555,29 @@ namespace EvlaLio.SubGames.Sub2048
         }
 
         /// <summary>
-        /// 升级：级别加一，低于新级别的数字牌被消耗，最后删除endDelete
+        /// 升级：级别加一，低于新级别的数字牌被消耗（移动中则在本次移动的牌就位后），最后删除endDelete
         /// </summary>
         public void Act_LevelUp(MergableCard endDelete = null)
         {
             level++;
+            if (!isMerging)
+            {
+                ConsumeLowCards();
+            }
+            if (endDelete)
+            {
+                DeleteCard(endDelete);
+            }
+        }
+
+        void ConsumeLowCards()
+        {
             foreach (var card in GetAllNumberCards())
             {
                 if (card.mValue < level)
                 {
                     RemoveCard(card, moveDuration);
                 }
-            }
-            if (endDelete)
-            {
-                DeleteCard(endDelete);
             }
         }
         #endregion
