@@ -43,14 +43,16 @@ namespace EvlaLio.FactorySystem
         {
             var itemData = InputNode.output.itemDatas;
             InputNode.output.itemDatas = null;
+            // The items already stored stay, ahead of those taken from InputNode; output is
+            // _store, so it is refilled with both right after clearing it.
+            if (_store.itemDatas)
+                itemData.items.InsertRange(0, _store.itemDatas.items);
             _store.itemDatas = null;
-            // output is _store, so this refills _store with the items taken from InputNode, right
-            // after clearing it.
             output.itemDatas = itemData;
         }
         public bool GetCanWork()
         {
-            return _store.itemDatas;
+            return InputNode.output.itemDatas;
         }
         
 

@@ -76,7 +76,7 @@ public class Parts
 
     static ItemDatas Items(string item) => new ItemDatas { items = { item } };
 
-    [Fact] // Store: while it can work it takes its input node's items into its slot, then again every 3 seconds.
+    [Fact] // Store: while its input node holds items it adds them to its slot, then again every 3 seconds; an empty store starts too.
     public void Store_takes_input_items_every_three_seconds()
     {
         Engine.Reset();
@@ -95,14 +95,15 @@ public class Parts
             empty.InputNode = idle;
         });
         Engine.Step();
-        Assert.Equal(new[] { "a" }, store._store.itemDatas.items);
+        Assert.Equal(new[] { "seed", "a" }, store._store.itemDatas.items);
         Assert.False(src.output.itemDatas);
+        Assert.Equal(new[] { "x" }, empty._store.itemDatas.items);
+        Assert.False(idle.output.itemDatas);
         src.output.itemDatas = Items("b");
         while (Time.time < 2.9f) Engine.Step();
-        Assert.Equal(new[] { "a" }, store._store.itemDatas.items);
+        Assert.Equal(new[] { "seed", "a" }, store._store.itemDatas.items);
         while (Time.time < 3.1f) Engine.Step();
-        Assert.Equal(new[] { "b" }, store._store.itemDatas.items);
-        Assert.Equal(new[] { "x" }, idle.output.itemDatas.items);
+        Assert.Equal(new[] { "seed", "a", "b" }, store._store.itemDatas.items);
     }
 
     [Fact] // Card data wraps round by value: staff cards and handbook cells past the staff list start it again.
@@ -147,6 +148,17 @@ public class Parts
         var s = Started();
         Lay(s, (0, 0, 1014));
         Assert.Equal("1.638万", s.game.text_marketValue.text);
+    }
+
+    [Fact] // Market values behind the report ratios: equal magnitudes in other units compare equal; a sum takes the larger unit.
+    public void Super_numbers_compare_and_add_across_units()
+    {
+        SuperNumber N(int value, int unit) => new SuperNumber { value = value, unit = unit };
+        Assert.Equal(new[] { 0, 0, 1, -1 }, new[] { N(10, 0).CompareTo(N(1, 1)), N(1, 1).CompareTo(N(10, 0)), N(3, 2).CompareTo(N(25, 1)), N(25, 1).CompareTo(N(3, 2)) });
+        var sum = N(5, 0) + N(3, 10);
+        Assert.Equal((3, 10), (sum.value, sum.unit));
+        sum = N(5, 2) + N(3, 1);
+        Assert.Equal((5, 2), (sum.value, sum.unit));
     }
 
     [Fact] // A comment is shown with every [key] replaced and its picture; no comment leaves the last one.

@@ -20,9 +20,12 @@ namespace EvlaLio.Games.YI2048
         void ApplyCardData(BigBossCardData cardData)
         {
             this.cardData = cardData;
-            this.showBoard.sprite_icon = cardData.icon_outline;
-            this.showBoard.mainColor = cardData.color;
-            this.showBoard.cardName = cardData.cardName;
+            if (showBoard)
+            {
+                this.showBoard.sprite_icon = cardData.icon_outline;
+                this.showBoard.mainColor = cardData.color;
+                this.showBoard.cardName = cardData.cardName;
+            }
 
             this.name = mValue+" - "+cardData.cardName;
         }

@@ -177,9 +177,9 @@ namespace EvlaLio.Games.YI2048
         {
             get
             {
-                // Days left in the pig run, counting down from 10. If the run starts at operation
-                // 40, operation 47 leaves 3.
-                return 10 - (manager.operationCount - startPigDay);
+                // Days left in the pig run, counting down from maxPigDay. With 10, a run that starts
+                // at operation 40 has 3 left at operation 47.
+                return maxPigDay - (manager.operationCount - startPigDay);
             }
         }
 
@@ -300,8 +300,8 @@ namespace EvlaLio.Games.YI2048
                 //猪仔队存在时，到达最大天数限制时，消灭猪仔队
                 if (leftDay <= 0)
                 {
-                    // After 10 operations with a pig card still on the board, every pig card is
-                    // removed and the failure comment is shown.
+                    // After maxPigDay operations with a pig card still on the board, every pig card
+                    // is removed and the failure comment is shown.
                     isPig = false;
                     foreach (var cardArr in manager2048.CardArray)
                     {

@@ -147,6 +147,7 @@ namespace EvlaLio.Games.YI2048
             if (instance && instance != this)
             {
                 Destroy(gameObject);
+                return;
             }
 
             // Awake calls this first, so the instance field is set before other scripts read it in
@@ -1466,9 +1467,8 @@ namespace EvlaLio.Games.YI2048
 
             manager2048.Act_ContinueGame();
 
-            // Resets the unlock high-water mark to the restored board's maximum, replacing the
-            // loaded value.
-            gameData.unLockValue = maxValue;
+            // Keeps the loaded unlock high-water mark, raised to the restored board's maximum.
+            gameData.unLockValue = Mathf.Max(gameData.unLockValue, maxValue);
 
             if (handBookPanel)
             {

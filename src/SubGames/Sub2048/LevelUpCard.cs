@@ -20,12 +20,8 @@ namespace EvlaLio.SubGames.Sub2048
             if (num)
             {
                 num.DoubleValue();
-                // A redraw is queued only when afterMove already has handlers; otherwise the
-                // raised value is not redrawn here.
-                if (afterMove != null)
-                {
-                    afterMove += () => { num?.Show(); };
-                }
+                // The raised value is redrawn when afterMove runs.
+                afterMove += () => { num?.Show(); };
             }
         }
 

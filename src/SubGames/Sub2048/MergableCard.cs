@@ -108,8 +108,8 @@ namespace EvlaLio.SubGames.Sub2048
             }
             else
             {
-                // Any x that is not a number card yields -1, whatever y is.
-                value = -1;
+                // An x that is not a number card ranks below a number card and equal to another.
+                value = yNum ? -1 : 0;
             }
 
             return value;

@@ -44,10 +44,10 @@ namespace EvlaLio.SubGames.Sub2048
             get { return mValue - unitPart * 10; }
         }
 
-        public int number
+        public System.Numerics.BigInteger number
         {
-            // Fits an int only for mValue up to 30.
-            get { return (int) Mathf.Pow(2, mValue); }
+            // Exact for any mValue, past the range of int and long.
+            get { return System.Numerics.BigInteger.Pow(2, mValue); }
         }
 
         public string string_value

@@ -57,10 +57,10 @@ namespace EvlaLio.SubGames.Sub2048
                 }
             }
 
-            // A zero b ranks below any a not already found equal.
+            // Against a zero b, a ranks by its own sign.
             if (b.value == 0)
             {
-                return 1;
+                return a.value.CompareTo(0);
             }
 
             // The ratio a/b is scaled by the unit difference: {3,2} against {25,1} gives 3/25·10 =
@@ -71,9 +71,13 @@ namespace EvlaLio.SubGames.Sub2048
             {
                 return 1;
             }
-            else
+            else if (peicent < 1)
             {
                 return -1;
+            }
+            else
+            {
+                return 0;
             }
         }
 
@@ -89,8 +93,8 @@ namespace EvlaLio.SubGames.Sub2048
                 return 0;
             }
 
-            // Dividing by {0,0} or by a null operand yields 0.
-            if (b.value == 0 && b.unit == 0)
+            // Dividing by zero, whatever its unit, or by a null operand yields 0.
+            if (b.value == 0)
             {
                 return 0;
             }
@@ -115,11 +119,12 @@ namespace EvlaLio.SubGames.Sub2048
                 return null;
             }
 
-            // The result keeps a's unit and truncates: {5,2} + {3,1} gives 5 + 0.3, stored as
-            // {5,2}.
+            // The result keeps the larger unit and truncates: {5,2} + {3,1} gives 5 + 0.3, stored
+            // as {5,2}, and {3,1} + {5,2} the same.
+            var unit = Mathf.Max(a.unit, b.unit);
             return new SuperNumber()
             {
-                value = (int) (a.value + b.value * Mathf.Pow(10, b.unit - a.unit)), unit = a.unit
+                value = (int) (a.value * Mathf.Pow(10, a.unit - unit) + b.value * Mathf.Pow(10, b.unit - unit)), unit = unit
             };
         }
 
@@ -129,7 +134,7 @@ namespace EvlaLio.SubGames.Sub2048
             {
                 if (b != null)
                 {
-                    return b;
+                    return new SuperNumber() { value = -b.value, unit = b.unit };
                 }
 
                 if (a != null)
@@ -140,9 +145,10 @@ namespace EvlaLio.SubGames.Sub2048
                 return null;
             }
 
+            var unit = Mathf.Max(a.unit, b.unit);
             return new SuperNumber()
             {
-                value = (int) (a.value - b.value * Mathf.Pow(10, b.unit - a.unit)), unit = a.unit
+                value = (int) (a.value * Mathf.Pow(10, a.unit - unit) - b.value * Mathf.Pow(10, b.unit - unit)), unit = unit
             };
         }
 
