@@ -81,9 +81,9 @@ public class Parts
     {
         Engine.Reset();
         var src = new Source();
-        var idle = new Source();
+        var feed = new Source();
         src.output.itemDatas = Items("a");
-        idle.output.itemDatas = Items("x");
+        feed.output.itemDatas = Items("x");
         Store store = null, empty = null;
         Engine.LoadScene(() =>
         {
@@ -92,13 +92,13 @@ public class Parts
             store.InputNode = src;
             empty = new GameObject("Empty").AddComponent<Store>();
             empty._store = new FactoryNodeInterface();
-            empty.InputNode = idle;
+            empty.InputNode = feed;
         });
         Engine.Step();
         Assert.Equal(new[] { "seed", "a" }, store._store.itemDatas.items);
         Assert.False(src.output.itemDatas);
         Assert.Equal(new[] { "x" }, empty._store.itemDatas.items);
-        Assert.False(idle.output.itemDatas);
+        Assert.False(feed.output.itemDatas);
         src.output.itemDatas = Items("b");
         while (Time.time < 2.9f) Engine.Step();
         Assert.Equal(new[] { "seed", "a" }, store._store.itemDatas.items);
