@@ -35,9 +35,9 @@ namespace EvlaLio.SubGames.Sub2048
             SetMidiMusic(0);
             // Every melody reports its end to this manager, which moves to the next melody and
             // then raises evt_onNotePlayEnd.
-            foreach (var VAR in midiMusics)
+            foreach (var midiMusic in midiMusics)
             {
-                VAR.evt_onStepPlayEnd.AddListener(OnNotePlayEnd);
+                midiMusic.evt_onStepPlayEnd.AddListener(OnNotePlayEnd);
             }
         }
 
