@@ -90,27 +90,27 @@ namespace EvlaLio.Games.YI2048
         /// <param name="value"></param>
         public async void SetUnlockValue(int value)
         {
-            var card3 = handBookCells[0];
+            var firstCell = handBookCells[0];
             // Position of the unlocked value in the list. The value must lie between the first
             // cell's value and the last cell's value, or the indexer throws.
-            var index = value - card3.cardValue;
-            var card4 = handBookCells[index];
+            var index = value - firstCell.cardValue;
+            var unlockedCell = handBookCells[index];
             // Unlocking the last cell appends one more locked cell, so there is always a next card
             // to preview.
             if (index == handBookCells.Count - 1)
             {
-                var card5 = Instantiate(cell_pre, cellGrid);
-                handBookCells.Add(card5);
+                var newCell = Instantiate(cell_pre, cellGrid);
+                handBookCells.Add(newCell);
                 var cardValue = value + 1;
                 var data = ExtendFun.GetCiycleItem(manager.cardManager.customCardDatas, cardValue - 1);
                 {
-                    card5.cardData = data;
-                    card5.icon.sprite = data.icon;
-                    card5.string_value = NumberCard.GetValueString(cardValue);
-                    card5.cardValue = cardValue;
+                    newCell.cardData = data;
+                    newCell.icon.sprite = data.icon;
+                    newCell.string_value = NumberCard.GetValueString(cardValue);
+                    newCell.cardValue = cardValue;
                     // The new cell's level continues from the cell it follows.
-                    card5.level = (card4.level + 1);
-                    card5.SetValueWithoutNotify(false);
+                    newCell.level = unlockedCell.level + 1;
+                    newCell.SetValueWithoutNotify(false);
                 }
             }
 
@@ -118,7 +118,7 @@ namespace EvlaLio.Games.YI2048
             // the scroll's duration has passed.
             MoveGridToIndexCard(index - 1);
             await new WaitForSeconds(moveDuration);
-            handBookCells[value - card3.cardValue].isUnlocked = true;
+            handBookCells[value - firstCell.cardValue].isUnlocked = true;
 
         }
         /// <summary>
@@ -166,7 +166,7 @@ namespace EvlaLio.Games.YI2048
         public void MoveGridToIndexCard(int index)
         {
             if (index < 0) index = 0;
-            DG.Tweening.DOTween.To(() =>
+            DOTween.To(() =>
             {
                 return cellGrid.anchoredPosition.x;
             }, x =>
@@ -177,13 +177,11 @@ namespace EvlaLio.Games.YI2048
         }
         public void Go_Pre()
         {
-            var time = currentIndex - 1;
-            MoveGridToIndexCard(time);
+            MoveGridToIndexCard(currentIndex - 1);
         }
         public void Go_Next()
         {
-            var time = currentIndex + 1;
-            MoveGridToIndexCard(time);
+            MoveGridToIndexCard(currentIndex + 1);
 
         }
         #endregion
