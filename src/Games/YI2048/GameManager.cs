@@ -739,13 +739,13 @@ namespace EvlaLio.Games.YI2048
         {
             // Unlike RefreshStar, every turn here spans a flat five levels. Levels 1 to 5 give
             // index 0 and 6 to 10 give index 1, clamped to the last name.
-            var namesCount = (level - 1) / 5;
-            if (namesCount >= turnNamesArray.Length)
+            var index = (level - 1) / 5;
+            if (index >= turnNamesArray.Length)
             {
-                namesCount = turnNamesArray.Length - 1;
+                index = turnNamesArray.Length - 1;
             }
 
-            return turnNamesArray[namesCount];
+            return turnNamesArray[index];
         }
 
         public int GetStarCountByLevel(int level)
@@ -817,10 +817,7 @@ namespace EvlaLio.Games.YI2048
 
             dic.Update(GetKeyWordDic());
 
-            Sprite v1 = null;
-
-
-            commentManager.ShowComment(chara, dic, v1);
+            commentManager.ShowComment(chara, dic, null);
         }
 
         public void ShowComment_firstYear()
@@ -842,10 +839,7 @@ namespace EvlaLio.Games.YI2048
 
             dic.Update(GetKeyWordDic());
 
-            Sprite v1 = null;
-
-
-            commentManager.ShowComment(chara, dic, v1);
+            commentManager.ShowComment(chara, dic, null);
         }
 
         public void ShowComment_season()
@@ -886,10 +880,7 @@ namespace EvlaLio.Games.YI2048
             // "150%".
             dic.Update("[季度比]", (superMarketValue / gameData.lastMonth_mv * 100).ToString("f0") + "%");
 
-            Sprite v1 = null;
-
-
-            commentManager.ShowComment(chara, dic, v1);
+            commentManager.ShowComment(chara, dic, null);
         }
 
         public void ShowComment_year()
@@ -924,12 +915,10 @@ namespace EvlaLio.Games.YI2048
 
             dic.Update(GetKeyWordDic());
 
-            Sprite v1 = null;
-
             // Growth rather than ratio: 150 against 100 gives "50%".
             dic.Update("[年度比]", ((superMarketValue - gameData.lastYear_mv) / gameData.lastYear_mv * 100).ToString("f0") + "%");
 
-            commentManager.ShowComment(chara, dic, v1);
+            commentManager.ShowComment(chara, dic, null);
         }
 
         /// <summary>
@@ -962,9 +951,7 @@ namespace EvlaLio.Games.YI2048
 
             dic.Update(GetReportAnimalKeyWord(animal));//报告动物对应的替换词汇
 
-            var v1 = animal.icon_outline;
-
-            commentManager.ShowComment(chara, dic, v1);
+            commentManager.ShowComment(chara, dic, animal.icon_outline);
         }
 
         /// <summary>
@@ -980,10 +967,10 @@ namespace EvlaLio.Games.YI2048
         /// </summary>
         public void ShowComment_SSR()
         {
-            var unlockCommentID = CommentType.SSR;
+            var commentIndexID = CommentType.SSR;
 
             var allData = new List<CommentDataReceive>();
-            allData.AddRange(commentManager.commentsDic[unlockCommentID]);
+            allData.AddRange(commentManager.commentsDic[commentIndexID]);
 
             if (allData.Count == 0)
             {
@@ -1009,9 +996,7 @@ namespace EvlaLio.Games.YI2048
 
             // Reads the backing field directly; the commentManager getter above has already filled
             // it.
-            var pigSprite = _commentManager.sprite_pig;
-
-            commentManager.ShowComment(chara, dic, pigSprite);
+            commentManager.ShowComment(chara, dic, _commentManager.sprite_pig);
         }
 
         /// <summary>
@@ -1019,10 +1004,10 @@ namespace EvlaLio.Games.YI2048
         /// </summary>
         public void ShowComment_cut(BigBossNumberCard targetAnimalCard)
         {
-            var unlockCommentID = CommentType.cut;
+            var commentIndexID = CommentType.cut;
 
             var allData = new List<CommentDataReceive>();
-            allData.AddRange(commentManager.commentsDic[unlockCommentID]);
+            allData.AddRange(commentManager.commentsDic[commentIndexID]);
 
             if (allData.Count == 0)
             {
@@ -1049,127 +1034,127 @@ namespace EvlaLio.Games.YI2048
                 }
             }
 
-            var b0 = manager2048.GetMinCardValue();
-            var b1 = manager2048.GetMaxCardValue();
+            var minCardValue = manager2048.GetMinCardValue();
+            var maxCardValue = manager2048.GetMaxCardValue();
 
-            var c0 = 0;
+            var valueBucket = 0;
 
             // Buckets the cut card between the board's min and max using integer division. With
             // min 2 and max 64 the sum is 66: values up to 22 give 0, values from 44 give 1, and
             // anything between gives 2. The bucket selects entries by type3 only in the
             // condition-0 branch.
-            if (targetAnimalCard.mValue <= (b0 + b1) / 3)
+            if (targetAnimalCard.mValue <= (minCardValue + maxCardValue) / 3)
             {
-                c0 = 0;
+                valueBucket = 0;
             }
-            else if (targetAnimalCard.mValue >= (b0 + b1) * 2 / 3)
+            else if (targetAnimalCard.mValue >= (minCardValue + maxCardValue) * 2 / 3)
             {
-                c0 = 1;
+                valueBucket = 1;
             }
             else
             {
-                c0 = 2;
+                valueBucket = 2;
             }
 
             var allFilterDatas2 = new List<CommentDataReceive>();
 
-            var newChightData = new BigBossCardData();
+            var pictureData = new BigBossCardData();
 
-            // In this branch the picture is the cut card itself, and the entry is chosen by the c0
-            // value bucket.
+            // In this branch the picture is the cut card itself, and the entry is chosen by the value
+            // bucket.
             if (condition == 0)
             {
                 foreach (var i in allFilterDatas1)
                 {
-                    if (i.type3 == c0)
+                    if (i.type3 == valueBucket)
                     {
                         allFilterDatas2.Add(i);
                     }
                 }
-                newChightData = targetAnimalCard.cardData;
+                pictureData = targetAnimalCard.cardData;
                 chara = allFilterDatas2.GetRandomItem();
             }
             else
             {
                 // 0, 1 or 2. A value of 1 takes the picture from a lower-valued card and 2 from a
                 // higher-valued one. Either falls back to 0, any random card, when the cut card
-                // already holds the board's min or max or no card qualifies. The final c1 then
-                // selects entries by type3.
-                var c1 = UnityEngine.Random.Range(0, 3);
+                // already holds the board's min or max or no card qualifies. The final pictureSource
+                // then selects entries by type3.
+                var pictureSource = UnityEngine.Random.Range(0, 3);
 
-                if (c1 == 1)
+                if (pictureSource == 1)
                 {
-                    if (targetAnimalCard.mValue == b0)
+                    if (targetAnimalCard.mValue == minCardValue)
                     {
-                        c1 = 0;
+                        pictureSource = 0;
                     }
                     else
                     {
-                        var f2 = manager2048.GetAllNumberCards();
-                        var f3 = new List<BigBossNumberCard>();
+                        var numberCards = manager2048.GetAllNumberCards();
+                        var candidates = new List<BigBossNumberCard>();
 
-                        foreach (var i in f2)
+                        foreach (var i in numberCards)
                         {
-                            var f0 = i as BigBossNumberCard;
-                            if (f0.mValue < targetAnimalCard.mValue)
+                            var bossCard = i as BigBossNumberCard;
+                            if (bossCard.mValue < targetAnimalCard.mValue)
                             {
-                                f3.Add(f0);
+                                candidates.Add(bossCard);
                             }
                         }
 
-                        if (f3.Count == 0)
+                        if (candidates.Count == 0)
                         {
-                            c1 = 0;
+                            pictureSource = 0;
                         }
                         else
                         {
-                            var f1 = f3.GetRandomItem();
-                            newChightData = f1.cardData;
+                            var pictureCard = candidates.GetRandomItem();
+                            pictureData = pictureCard.cardData;
                         }
                     }
                 }
-                else if (c1 == 2)
+                else if (pictureSource == 2)
                 {
-                    if (targetAnimalCard.mValue == b1)
+                    if (targetAnimalCard.mValue == maxCardValue)
                     {
-                        c1 = 0;
+                        pictureSource = 0;
                     }
                     else
                     {
-                        var f2 = manager2048.GetAllNumberCards();
-                        var f3 = new List<BigBossNumberCard>();
+                        var numberCards = manager2048.GetAllNumberCards();
+                        var candidates = new List<BigBossNumberCard>();
 
-                        foreach (var i in f2)
+                        foreach (var i in numberCards)
                         {
-                            var f0 = i as BigBossNumberCard;
-                            if (f0.mValue > targetAnimalCard.mValue)
+                            var bossCard = i as BigBossNumberCard;
+                            if (bossCard.mValue > targetAnimalCard.mValue)
                             {
-                                f3.Add(f0);
+                                candidates.Add(bossCard);
                             }
                         }
 
-                        if (f3.Count == 0)
+                        if (candidates.Count == 0)
                         {
-                            c1 = 0;
+                            pictureSource = 0;
                         }
                         else
                         {
-                            var f1 = f3.GetRandomItem();
-                            newChightData = f1.cardData;
+                            var pictureCard = candidates.GetRandomItem();
+                            pictureData = pictureCard.cardData;
                         }
                     }
                 }
 
-                if (c1 == 0)
+                if (pictureSource == 0)
                 {
-                    newChightData = (manager2048.GetRandomNumberCard() as BigBossNumberCard).cardData;
+                    pictureData = (manager2048.GetRandomNumberCard() as BigBossNumberCard).cardData;
                 }
 
                 allFilterDatas2.Clear();
 
                 foreach (var i in allFilterDatas1)
                 {
-                    if (i.type3 == c1)
+                    if (i.type3 == pictureSource)
                     {
                         allFilterDatas2.Add(i);
                     }
@@ -1177,24 +1162,22 @@ namespace EvlaLio.Games.YI2048
 
                 chara = allFilterDatas2.GetRandomItem();
             }
-            // The text keywords always describe the cut card; only the picture in newChightData
+            // The text keywords always describe the cut card; only the picture in pictureData
             // may come from another card.
             dic.Update(GetTargetAnimalKeyWord(targetAnimalCard.cardData));//目标动物对应的替换词汇
             dic.Update(GetReportAnimalKeyWord(targetAnimalCard.cardData));//报告动物对应的替换词汇
 
-            var v1 = newChightData.icon;
-
-            commentManager.ShowComment(chara, dic, v1);
+            commentManager.ShowComment(chara, dic, pictureData.icon);
         }
         /// <summary>
         /// 当使用撤销后调用
         /// </summary>
         public void ShowComment_undo(BigBossCardData animal)
         {
-            var unlockCommentID = CommentType.undo;
+            var commentIndexID = CommentType.undo;
 
             var allData = new List<CommentDataReceive>();
-            allData.AddRange(commentManager.commentsDic[unlockCommentID]);
+            allData.AddRange(commentManager.commentsDic[commentIndexID]);
 
             if (allData.Count == 0)
             {
@@ -1214,19 +1197,17 @@ namespace EvlaLio.Games.YI2048
 
             dic.Update(GetReportAnimalKeyWord(animal));//报告动物对应的替换词汇
 
-            var v1 = animal.icon;
-
-            commentManager.ShowComment(chara, dic, v1);
+            commentManager.ShowComment(chara, dic, animal.icon);
         }
         /// <summary>
         /// 使用一键清楚低级后的语句
         /// </summary>
         public void ShowComment_lowout(BigBossCardData animal)
         {
-            var unlockCommentID = CommentType.lowout;
+            var commentIndexID = CommentType.lowout;
 
             var allData = new List<CommentDataReceive>();
-            allData.AddRange(commentManager.commentsDic[unlockCommentID]);
+            allData.AddRange(commentManager.commentsDic[commentIndexID]);
 
             if (allData.Count == 0)
             {
@@ -1248,9 +1229,7 @@ namespace EvlaLio.Games.YI2048
 
             dic.Update(GetTargetAnimalKeyWord(animal));//目标动物对应的替换词汇
 
-            var v1 = animal.icon_outline;
-
-            commentManager.ShowComment(chara, dic, v1);
+            commentManager.ShowComment(chara, dic, animal.icon_outline);
         }
         /// <summary>
         /// 由破产返聘
@@ -1258,10 +1237,10 @@ namespace EvlaLio.Games.YI2048
         /// <param name="animal"></param>
         public void ShowComment_rebuild(BigBossCardData animal)
         {
-            var unlockCommentID = CommentType.rebuild;
+            var commentIndexID = CommentType.rebuild;
 
             var allData = new List<CommentDataReceive>();
-            allData.AddRange(commentManager.commentsDic[unlockCommentID]);
+            allData.AddRange(commentManager.commentsDic[commentIndexID]);
 
             if (allData.Count == 0)
             {
@@ -1283,19 +1262,17 @@ namespace EvlaLio.Games.YI2048
 
             dic.Update(GetTargetAnimalKeyWord(animal));//目标动物对应的替换词汇
 
-            var v1 = animal.icon_outline;
-
-            commentManager.ShowComment(chara, dic, v1);
+            commentManager.ShowComment(chara, dic, animal.icon_outline);
         }
         /// <summary>
         /// 使用假期后
         /// </summary>
         public void ShowComment_holiday(BigBossCardData animal)
         {
-            var unlockCommentID = CommentType.holiday;
+            var commentIndexID = CommentType.holiday;
 
             var allData = new List<CommentDataReceive>();
-            allData.AddRange(commentManager.commentsDic[unlockCommentID]);
+            allData.AddRange(commentManager.commentsDic[commentIndexID]);
 
             if (allData.Count == 0)
             {
@@ -1317,17 +1294,15 @@ namespace EvlaLio.Games.YI2048
 
             dic.Update(GetTargetAnimalKeyWord(animal));//目标动物对应的替换词汇
 
-            var v1 = animal.icon;
-
-            commentManager.ShowComment(chara, dic, v1);
+            commentManager.ShowComment(chara, dic, animal.icon);
         }
 
         public void ShowComment_depart()
         {
-            var unlockCommentID = CommentType.depart;
+            var commentIndexID = CommentType.depart;
 
             var allData = new List<CommentDataReceive>();
-            allData.AddRange(commentManager.commentsDic[unlockCommentID]);
+            allData.AddRange(commentManager.commentsDic[commentIndexID]);
 
             if (allData.Count == 0)
             {
@@ -1345,19 +1320,17 @@ namespace EvlaLio.Games.YI2048
 
             dic.Update(GetKeyWordDic());
 
-            Sprite v1 = null;
-
-            commentManager.ShowComment(chara, dic, v1);
+            commentManager.ShowComment(chara, dic, null);
         }
 
         public void ShowComment_cardup(int value)
         {
             var animal = cardManager.customCardDatas.GetCiycleItem(value - 1);
 
-            var unlockCommentID = CommentType.cardup;
+            var commentIndexID = CommentType.cardup;
 
             var allData = new List<CommentDataReceive>();
-            allData.AddRange(commentManager.commentsDic[unlockCommentID]);
+            allData.AddRange(commentManager.commentsDic[commentIndexID]);
 
             if (allData.Count == 0)
             {
@@ -1379,9 +1352,7 @@ namespace EvlaLio.Games.YI2048
 
             dic.Update(GetTargetAnimalKeyWord(animal));//目标动物对应的替换词汇
 
-            var v1 = animal.icon;
-
-            commentManager.ShowComment(chara, dic, v1);
+            commentManager.ShowComment(chara, dic, animal.icon);
         }
 
         #endregion
@@ -1515,8 +1486,7 @@ namespace EvlaLio.Games.YI2048
                 return;
             }
 
-            var dir = MoveDirection.Up;
-            MoveInput(dir);
+            MoveInput(MoveDirection.Up);
         }
 
         /// <summary>
@@ -1535,8 +1505,7 @@ namespace EvlaLio.Games.YI2048
                 return;
             }
 
-            var dir = MoveDirection.Down;
-            MoveInput(dir);
+            MoveInput(MoveDirection.Down);
         }
 
         /// <summary>
@@ -1555,8 +1524,7 @@ namespace EvlaLio.Games.YI2048
                 return;
             }
 
-            var dir = MoveDirection.Left;
-            MoveInput(dir);
+            MoveInput(MoveDirection.Left);
         }
 
         /// <summary>
@@ -1575,8 +1543,7 @@ namespace EvlaLio.Games.YI2048
                 return;
             }
 
-            var dir = MoveDirection.Right;
-            MoveInput(dir);
+            MoveInput(MoveDirection.Right);
         }
         /// <summary>
         /// 触发输入事件
@@ -1735,8 +1702,8 @@ namespace EvlaLio.Games.YI2048
             manager2048.Act_Undo();
 
             // The comment uses a random card on the restored board, not the largest.
-            var maxValue = manager2048.GetRandomNumberCard().mValue;
-            var badMostValueAnimal = cardManager.customCardDatas.GetCiycleItem(maxValue - 1);
+            var cardValue = manager2048.GetRandomNumberCard().mValue;
+            var badMostValueAnimal = cardManager.customCardDatas.GetCiycleItem(cardValue - 1);
             ShowComment_undo(badMostValueAnimal);
 
             MoveToNextDay();
