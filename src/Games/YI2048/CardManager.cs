@@ -192,7 +192,7 @@ namespace EvlaLio.Games.YI2048
                 {
                     foreach (var item in cardArr)
                     {
-                        if (item is EvlaLio.Games.YI2048.CrowCard)
+                        if (item is CrowCard)
                         {
                             return true;
                         }
@@ -210,7 +210,7 @@ namespace EvlaLio.Games.YI2048
                 {
                     foreach (var item in cardArr)
                     {
-                        if (item is EvlaLio.Games.YI2048.PigThreeCard)
+                        if (item is PigThreeCard)
                         {
                             return true;
                         }
@@ -307,7 +307,7 @@ namespace EvlaLio.Games.YI2048
                     {
                         foreach (var item in cardArr)
                         {
-                            if (item is EvlaLio.Games.YI2048.PigThreeCard)
+                            if (item is PigThreeCard)
                             {
                                 manager2048.RemoveCard(item, 0f);
                             }
@@ -452,22 +452,21 @@ namespace EvlaLio.Games.YI2048
             // Draws repeat once per comment, but only the last draw is kept.
             for (int i = 0; i < dataList.Count; i++)
             {
-                cmtData = (filterList1.GetRandomItem());
+                cmtData = filterList1.GetRandomItem();
             }
             //替换
-            Dictionary<string, string> dic_Replece = new Dictionary<string, string>();
-            dic_Replece.Update<string,string>("[剩余天数]", leftDay.ToString());
+            Dictionary<string, string> dic_Replace = new Dictionary<string, string>();
+            dic_Replace.Update("[剩余天数]", leftDay.ToString());
             //队列排序
             var sortString = "";
             foreach (var item in PigThreeCard.mergedValues)
             {
                 sortString += "P"+item.ToString()+" ";
             }
-            dic_Replece.Update<string, string>("[队列排序]", sortString);
+            dic_Replace.Update("[队列排序]", sortString);
 
 
-            var sprite = commentManager.sprite_pig;
-            commentManager.ShowComment(cmtData, dic_Replece, sprite);
+            commentManager.ShowComment(cmtData, dic_Replace, commentManager.sprite_pig);
         }
 
         /// <summary>
@@ -491,11 +490,11 @@ namespace EvlaLio.Games.YI2048
             CommentDataReceive cmtData = new CommentDataReceive();
             for (int i = 0; i < dataList.Count; i++)
             {
-                cmtData = (filterList2.GetRandomItem());
+                cmtData = filterList2.GetRandomItem();
             }
             //替换
-            Dictionary<string, string> dic_Replece = new Dictionary<string, string>();
-            dic_Replece.Update<string, string>("[剩余天数]", leftDay.ToString());
+            Dictionary<string, string> dic_Replace = new Dictionary<string, string>();
+            dic_Replace.Update("[剩余天数]", leftDay.ToString());
 
             //队列排序
             var sortString = "";
@@ -503,10 +502,9 @@ namespace EvlaLio.Games.YI2048
             {
                 sortString += "P" + item.ToString() + " ";
             }
-            dic_Replece.Update<string, string>("[队列排序]", sortString);
+            dic_Replace.Update("[队列排序]", sortString);
 
-            var sprite = commentManager.sprite_pig;
-            commentManager.ShowComment(cmtData, dic_Replece, sprite);
+            commentManager.ShowComment(cmtData, dic_Replace, commentManager.sprite_pig);
         }
 
 
@@ -527,17 +525,16 @@ namespace EvlaLio.Games.YI2048
             CommentDataReceive cmtData = new CommentDataReceive();
             for (int i = 0; i < dataList.Count; i++)
             {
-                cmtData = (CommentExtend.FilterBySign(dataList,0).GetRandomItem());
+                cmtData = CommentExtend.FilterBySign(dataList,0).GetRandomItem();
             }
             
             //替换
-            Dictionary<string, string> dic_Replece = new Dictionary<string, string>();
+            Dictionary<string, string> dic_Replace = new Dictionary<string, string>();
             // Remaining count is 3 - countCrow + 1. The first card shows 3 and the third shows 1,
             // because it is shown before countCrow resets.
-            dic_Replece.Update<string, string>("[剩余次数]",(3-countCrow+1).ToString());
+            dic_Replace.Update("[剩余次数]",(3-countCrow+1).ToString());
 
-            var sprite = commentManager.sprite_crow;
-            commentManager.ShowComment(cmtData, dic_Replece, sprite);
+            commentManager.ShowComment(cmtData, dic_Replace, commentManager.sprite_crow);
         }
 
         /// <summary>
@@ -557,14 +554,13 @@ namespace EvlaLio.Games.YI2048
             CommentDataReceive cmtData = new CommentDataReceive();
             for (int i = 0; i < dataList.Count; i++)
             {
-                cmtData = (CommentExtend.FilterBySign(dataList, 1).GetRandomItem());
+                cmtData = CommentExtend.FilterBySign(dataList, 1).GetRandomItem();
             }
 
             //替换
-            Dictionary<string, string> dic_Replece = new Dictionary<string, string>();
+            Dictionary<string, string> dic_Replace = new Dictionary<string, string>();
 
-            var sprite = commentManager.sprite_crow;
-            commentManager.ShowComment(cmtData, dic_Replece, sprite);
+            commentManager.ShowComment(cmtData, dic_Replace, commentManager.sprite_crow);
         }
 
         #endregion      

@@ -11,7 +11,7 @@ namespace EvlaLio.Games.YI2048
         /// <summary>
         /// Merging into a number card doubles its value; other card types are left unchanged.
         /// </summary>
-        public override void ExcuteMergeEffect(MergableCard TriggerCard,ref UnityEngine.Events.UnityAction afterMerge)
+        public override void ExcuteMergeEffect(MergableCard TriggerCard,ref UnityAction afterMerge)
         {
             if (TriggerCard is NumberCard)
             {
