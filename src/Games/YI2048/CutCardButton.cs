@@ -15,8 +15,7 @@ namespace EvlaLio.Games.YI2048
                 // being cached.
                 if (GameManager.instance == null)
                 {
-                    GameManager m = FindObjectOfType<GameManager>();
-                    m.SingletonInit();
+                    FindObjectOfType<GameManager>().SingletonInit();
                 }
                 if (_manager == null)
                 {

@@ -58,9 +58,7 @@ namespace EvlaLio.Games.YI2048
         public void Show()
         {
             string turnNameCurrent = manager.GetTurnNameByLevel(manager.level);
-            var startCount = manager.GetStarCountByLevel(manager.level);
             string turnNamePre = manager.GetTurnNameByLevel(manager.level - 1);
-            var endCount = manager.GetStarCountByLevel(manager.level - 1);
 
             // Cards from an earlier Show are deleted first, so repeated calls do not stack cards
             // in the slots.
