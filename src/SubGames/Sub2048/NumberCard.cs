@@ -222,10 +222,6 @@ namespace EvlaLio.SubGames.Sub2048
         {
             int mvalue = (int) Mathf.Pow(2, valuePart);
 
-            SuperNumber suModel = new SuperNumber();
-            suModel.value = mvalue;
-            suModel.unit = unitPart;
-
             // The first five groups use these suffixes; from unitPart 5 onward the suffix comes
             // from ExtendFun.ToAlphabetNumber.
             string[] unitPartsName = new[] {"", "k", "m", "b", "t"};
@@ -240,8 +236,7 @@ namespace EvlaLio.SubGames.Sub2048
                 partstr = ExtendFun.ToAlphabetNumber(unitPart - unitPartsName.Length + (alpha_AZ_Count + 1));
             }
 
-            string str = mvalue.ToString() + partstr;
-            return str;
+            return mvalue.ToString() + partstr;
         }
 
         public static int GetUnitPart(int value)

@@ -104,7 +104,7 @@ namespace EvlaLio.SubGames.Sub2048
 
         public virtual void PlayDoungAnimation(MoveDirection _dir, int powerLevel = 0)
         {
-            RectTransform ret = GetComponent<RectTransform>();
+            RectTransform rectTr = GetComponent<RectTransform>();
 
             Vector2 dircVector = Vector2.zero;
             switch (_dir)
@@ -125,13 +125,13 @@ namespace EvlaLio.SubGames.Sub2048
 
             // The pivot moves to the edge facing the move, e.g. Right gives (1, 0.5), so the
             // squash is anchored on the leading edge.
-            ret.pivot = dircVector / 2 + 0.5f * Vector2.one;
+            rectTr.pivot = dircVector / 2 + 0.5f * Vector2.one;
 
-            ret.localScale = Vector3.one;
+            rectTr.localScale = Vector3.one;
             // Only the moving axis is punched, by -0.05 horizontally and -0.1 vertically, each
             // deepened by 0.02 per power level. Level 2 going right gives -0.09 on x. The punch
             // lasts 0.2s with 12 vibrations.
-            ret.DOPunchScale(
+            rectTr.DOPunchScale(
                     new Vector3(Mathf.Abs(dircVector.x) * (-0.05f + power * powerLevel),
                         Mathf.Abs(dircVector.y) * (-0.1f + power * powerLevel),
                         0), 0.2f,
@@ -140,7 +140,7 @@ namespace EvlaLio.SubGames.Sub2048
                 () =>
                 {
                     // Restores the centre pivot once the punch finishes.
-                    ret.pivot = new Vector2(0.5f, 0.5f);
+                    rectTr.pivot = new Vector2(0.5f, 0.5f);
                 };
         }
 

@@ -65,13 +65,13 @@ namespace EvlaLio.SubGames.Sub2048
 
             // The ratio a/b is scaled by the unit difference: {3,2} against {25,1} gives 3/25·10 =
             // 1.2, so a is greater.
-            var peicent = (float) a.value / (float) b.value * Mathf.Pow(10, a.unit - b.unit);
+            var ratio = (float) a.value / (float) b.value * Mathf.Pow(10, a.unit - b.unit);
 
-            if (peicent > 1)
+            if (ratio > 1)
             {
                 return 1;
             }
-            else if (peicent < 1)
+            else if (ratio < 1)
             {
                 return -1;
             }
