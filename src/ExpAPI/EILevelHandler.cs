@@ -22,7 +22,7 @@ namespace EvlaLio.ExpAPI
         /// Experience gained inside the current level. With basicExp 800 and addedExp 1000, a total
         /// of 1000 is level 2 with 200 exp of the 1800 that level needs.
         /// </summary>
-        public int currentExp => _sumExp - GetSummationExpFormLevel(currentLevel - 1);
+        public int currentExp => _sumExp - GetSummationExpFromLevel(currentLevel - 1);
         public float currentExp_nomalized_smooth
         {
             get
@@ -49,14 +49,14 @@ namespace EvlaLio.ExpAPI
         public Vector2Int GetLevelRange(int level)
         {
             var outV = Vector2Int.zero;
-            outV.y = GetSummationExpFormLevel(level);
+            outV.y = GetSummationExpFromLevel(level);
             if (level - 1 == 0)
             {
                 outV.x = 0;
             }
             else
             {
-                outV.x = GetSummationExpFormLevel(level - 1);
+                outV.x = GetSummationExpFromLevel(level - 1);
             }
             return outV;
         }
@@ -95,7 +95,7 @@ namespace EvlaLio.ExpAPI
         /// </summary>
         /// <param name="level"></param>
         /// <returns></returns>
-        int GetSummationExpFormLevel(int level)
+        int GetSummationExpFromLevel(int level)
         {
             if (level < 1)
                 return 0;
@@ -117,7 +117,7 @@ namespace EvlaLio.ExpAPI
         }
         public void SetExp_WithoutNotice(int level, int exp)
         {
-            int sumexp = GetSummationExpFormLevel(level - 1) + exp;
+            int sumexp = GetSummationExpFromLevel(level - 1) + exp;
             SetExp_WithoutNotice(sumexp);
 
         }
