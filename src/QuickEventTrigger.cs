@@ -150,7 +150,7 @@ namespace EvlaLio
             TriggerEvents(TriggerType.OnPointerExit);
         }
 
-        private void OnClinkAnyWhere()
+        private void OnClickAnyWhere()
         {
 
         }

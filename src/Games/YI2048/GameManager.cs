@@ -199,7 +199,7 @@ namespace EvlaLio.Games.YI2048
         /// 游戏模式选择器
         /// </summary>
         public SettingSelector slt_gameModel;
-        private string[] androidPermissons = { "android.permission.INTERNET",
+        private string[] androidPermissions = { "android.permission.INTERNET",
          //获取网络状态，比如是否联网
         "android.permission.ACCESS_NETWORK_STATE",
          //获取WIFI状态
@@ -345,11 +345,11 @@ namespace EvlaLio.Games.YI2048
             // manager first needs a next card.
             manager2048.externalNextCardDelegate = cardManager.GetNextCard;
 
-            Permission.RequestUserPermissions(androidPermissons);
+            Permission.RequestUserPermissions(androidPermissions);
 
             // The permission request is answered asynchronously, so these checks can run before
             // the user replies. They only log the state at this moment.
-            foreach (var i in androidPermissons)
+            foreach (var i in androidPermissions)
             {
                 if (!Permission.HasUserAuthorizedPermission(i))
                 {
@@ -981,10 +981,10 @@ namespace EvlaLio.Games.YI2048
             var chara = new CommentDataReceive();
             // If no entry passes FilterBySign(1), chara stays the newly constructed entry, and
             // that is what gets shown.
-            var contansPig = allData.FilterBySign(1);
-            for (int i = 0; i < contansPig.Count; i++)
+            var containsPig = allData.FilterBySign(1);
+            for (int i = 0; i < containsPig.Count; i++)
             {
-                chara = contansPig.GetRandomItem();
+                chara = containsPig.GetRandomItem();
             }
 
             var dic = new Dictionary<string, string>();

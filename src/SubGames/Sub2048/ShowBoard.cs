@@ -106,34 +106,34 @@ namespace EvlaLio.SubGames.Sub2048
         {
             RectTransform rectTr = GetComponent<RectTransform>();
 
-            Vector2 dircVector = Vector2.zero;
+            Vector2 dirVector = Vector2.zero;
             switch (_dir)
             {
                 case MoveDirection.Up:
-                    dircVector = new Vector2(0, 1);
+                    dirVector = new Vector2(0, 1);
                     break;
                 case MoveDirection.Down:
-                    dircVector = new Vector2(0, -1);
+                    dirVector = new Vector2(0, -1);
                     break;
                 case MoveDirection.Left:
-                    dircVector = new Vector2(-1, 0);
+                    dirVector = new Vector2(-1, 0);
                     break;
                 case MoveDirection.Right:
-                    dircVector = new Vector2(1, 0);
+                    dirVector = new Vector2(1, 0);
                     break;
             }
 
             // The pivot moves to the edge facing the move, e.g. Right gives (1, 0.5), so the
             // squash is anchored on the leading edge.
-            rectTr.pivot = dircVector / 2 + 0.5f * Vector2.one;
+            rectTr.pivot = dirVector / 2 + 0.5f * Vector2.one;
 
             rectTr.localScale = Vector3.one;
             // Only the moving axis is punched, by -0.05 horizontally and -0.1 vertically, each
             // deepened by 0.02 per power level. Level 2 going right gives -0.09 on x. The punch
             // lasts 0.2s with 12 vibrations.
             rectTr.DOPunchScale(
-                    new Vector3(Mathf.Abs(dircVector.x) * (-0.05f + power * powerLevel),
-                        Mathf.Abs(dircVector.y) * (-0.1f + power * powerLevel),
+                    new Vector3(Mathf.Abs(dirVector.x) * (-0.05f + power * powerLevel),
+                        Mathf.Abs(dirVector.y) * (-0.1f + power * powerLevel),
                         0), 0.2f,
                     12, 1)
                 .onComplete +=
