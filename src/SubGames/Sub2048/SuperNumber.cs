@@ -65,7 +65,7 @@ namespace EvlaLio.SubGames.Sub2048
 
             // The ratio a/b is scaled by the unit difference: {3,2} against {25,1} gives 3/25·10 =
             // 1.2, so a is greater.
-            var ratio = (float) a.value / (float) b.value * Mathf.Pow(10, a.unit - b.unit);
+            var ratio = (float) a.value / b.value * Mathf.Pow(10, a.unit - b.unit);
 
             if (ratio > 1)
             {
@@ -99,7 +99,7 @@ namespace EvlaLio.SubGames.Sub2048
                 return 0;
             }
 
-            return (float) a.value / (float) b.value * Mathf.Pow(10, a.unit - b.unit);
+            return (float) a.value / b.value * Mathf.Pow(10, a.unit - b.unit);
         }
 
         public static SuperNumber operator +(SuperNumber a, SuperNumber b)
