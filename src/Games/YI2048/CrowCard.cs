@@ -82,7 +82,6 @@ namespace EvlaLio.Games.YI2048
         public int addMoney = 100;
         public override async void ExcuteGenerateEffect()
         {
-            var manager = GameManager.instance;
             var manager2048 = SubGame2048_Manager.instance;
             var pos = manager2048.GetCardPos(this);
             if (pos != -Vector2Int.one)
@@ -155,7 +154,6 @@ namespace EvlaLio.Games.YI2048
         public int addInvestorCount = 1;
         public override async void ExcuteGenerateEffect()
         {
-            var manager = GameManager.instance;
             var manager2048 = SubGame2048_Manager.instance;
             // Same as MoneyCard: frees its slot, waits 0.2 seconds, then deletes itself.
             var pos = manager2048.GetCardPos(this);
