@@ -179,6 +179,12 @@ public class Jobs
         Assert.True(l.gameObject.activeSelf);
         Assert.Equal(new[] { "2小鸡", "4小鸭", "4小鸭", "8小猫" },
             new[] { l.n_Card_pre, l.r_Card_pre, l.n_Card_current, l.r_Card_current }.Select(Program.CardText));
+
+        s = Do(Company(), "tap classic", "tap start", "tap rank");
+        l = s.levelUpPanel;
+        Assert.True(l.gameObject.activeSelf);
+        Assert.Equal(new[] { "1", "2", "2", "4" },
+            new[] { l.n_Card_pre, l.r_Card_pre, l.n_Card_current, l.r_Card_current }.Select(Program.CardText));
     }
 
     [Fact] // Holiday: after the ad, satisfaction is 100, a holiday comment names the top card and the day advances.

@@ -134,7 +134,7 @@ namespace EvlaLio.SubGames.Sub2048
 
             // The prefab is chosen by exponent and wraps round: mValue 1 takes the first prefab,
             // and with 11 prefabs mValue 12 takes the first again.
-            showBoard = Instantiate(valueBorads[(mValue - 1) % valueBorads.Count], boradRoot);
+            showBoard = Instantiate(valueBorads[valueBorads.GetCiycleIndex(mValue - 1)], boradRoot);
             showBoard.valueString = string_value;
         }
         /// <summary>
@@ -145,7 +145,7 @@ namespace EvlaLio.SubGames.Sub2048
             if (showBoard)
             {
                 // Uses the same wrap-round indexing as the prefab mode, applied to colors.
-                showBoard.mainColor = colors[(mValue - 1) % colors.Count];
+                showBoard.mainColor = colors[colors.GetCiycleIndex(mValue - 1)];
                 showBoard.valueString = string_value;
             }
         } 
